@@ -50,17 +50,10 @@ namespace UnityEngine
         public static void Frame()
         {
             frameCount++;
-            Each(b =>
-            {
-                if (!b.started)
-                {
-                    b.started = true;
-                    Send(b, "Start");
-                }
-            });
-            Each(b => Send(b, "FixedUpdate"));
+            Each("Start");
+            Each("FixedUpdate");
             Physics.Step();
-            Each(b => Send(b, "Update"));
+            Each("Update");
             foreach (Coroutine c in coroutines.ToList())
                 if (!c.done && c.Ready)
                     c.Step();
@@ -116,12 +109,16 @@ namespace UnityEngine
             StopCoroutines();
         }
 
-        // Enabled behaviours of active objects, in the order they were made.
-        private static void Each(Action<MonoBehaviour> act)
+        // To enabled behaviours of active objects, in the order they were made: Start once, then
+        // the updates.
+        private static void Each(string message)
         {
             foreach (MonoBehaviour b in objects.Where(Live).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList())
-                if (b.enabled && !b.destroyed && Live(b.gameObject))
-                    act(b);
+                if (b.enabled && !b.destroyed && Live(b.gameObject) && b.started != (message == "Start"))
+                {
+                    b.started = true;
+                    Send(b, message);
+                }
         }
 
         // Messages are found by name, as the engine does; the scripts' methods are private.
