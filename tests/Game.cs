@@ -16,6 +16,7 @@ public static class Game
         Scenes.Register();
         BookTriggerHandler.firstPhotoScore = 0;
         ItemState.usedIds.Clear();
+        Engine.Running = true;
         Engine.Load(Engine.BuildList.FindIndex(s => s.name == scene));
     }
 

@@ -40,7 +40,6 @@ namespace UnityEngine
             destroyQueue.Clear();
             activeScene = index;
             nextScene = -1;
-            Running = true;
             building = true;
             BuildList[index].build();
             building = false;
