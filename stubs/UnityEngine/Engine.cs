@@ -76,6 +76,9 @@ namespace UnityEngine
             return !o.destroyed && o.activeInHierarchy && !root.gameObject.prefab;
         }
 
+        // The components of a kind on the scene's active objects, in the order they were made.
+        internal static List<T> Components<T>() => objects.Where(Live).SelectMany(o => o.components.OfType<T>()).ToList();
+
         // Awake for each behaviour of an active object, once, and not while a scene is being built.
         internal static void Wake(GameObject o)
         {
@@ -112,7 +115,7 @@ namespace UnityEngine
         // the updates.
         private static void Each(string message)
         {
-            foreach (MonoBehaviour b in objects.Where(Live).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList())
+            foreach (MonoBehaviour b in Components<MonoBehaviour>())
                 if (b.enabled && !b.destroyed && Live(b.gameObject) && b.started != (message == "Start"))
                 {
                     b.started = true;

@@ -41,7 +41,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return Engine.objects.Where(Engine.Live).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+            return Engine.Components<T>().FirstOrDefault();
         }
     }
 

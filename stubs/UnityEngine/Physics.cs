@@ -24,8 +24,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public static Camera main => Engine.objects.Where(o => o.CompareTag("MainCamera") && Engine.Live(o))
-            .Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null);
+        public static Camera main => Engine.Components<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
 
         // The ray through the centre of the view.
         public Ray ViewportPointToRay(Vector3 position) => new Ray(transform.position, transform.forward);
@@ -52,8 +51,7 @@ namespace UnityEngine
         private const float gravity = 9.81f;
         private static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        private static List<Collider> Colliders() =>
-            Engine.objects.Where(Engine.Live).SelectMany(o => o.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+        private static List<Collider> Colliders() => Engine.Components<Collider>().Where(c => c.enabled).ToList();
 
         // The nearest collider on the ray, leaving out the one that it starts in.
         public static bool Raycast(Ray ray, out RaycastHit hit)
@@ -86,7 +84,7 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            foreach (Rigidbody rb in Engine.objects.Where(Engine.Live).SelectMany(o => o.components.OfType<Rigidbody>()).ToList())
+            foreach (Rigidbody rb in Engine.Components<Rigidbody>())
             {
                 if (rb.isKinematic)
                     continue;
