@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
-    // Rsult wants a score above 3: one point a level for photo 1 and the right object.
+    // Result wants a score above 3: one point a level for photo 1 and the right object.
     public const int Levels = 4;
 
     public static void Register()
@@ -18,7 +18,7 @@ public static class Scenes
         Engine.BuildList.Add(("MainMenu", () => new GameObject("Menu").AddComponent<StartScene>()));
         for (int i = 1; i <= Levels; i++)
             Engine.BuildList.Add((i == 1 ? "SampleScene" : "Level" + i, Level));
-        Engine.BuildList.Add(("Result", () => Set(new GameObject("Result").AddComponent<Rsult>(), ("book", new GameObject("Book").AddComponent<BookTriggerHandler>()))));
+        Engine.BuildList.Add(("Result", () => Set(new GameObject("Result").AddComponent<Result>(), ("book", new GameObject("Book").AddComponent<BookTriggerHandler>()))));
         Engine.BuildList.Add(("end1", () => new GameObject("End").AddComponent<EndScene>()));
         Engine.BuildList.Add(("end2", () => new GameObject("End").AddComponent<EndScene>()));
     }

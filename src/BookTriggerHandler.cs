@@ -29,7 +29,7 @@ public class BookTriggerHandler : MonoBehaviour
     private bool isBad = false;
 
     /// <summary>
-    /// Static, so the score carries across scene loads and is read by Rsult to pick the ending.
+    /// Static, so the score carries across scene loads and is read by Result to pick the ending.
     /// </summary>
     public static int firstPhotoScore;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public class Rsult : MonoBehaviour
+public class Result : MonoBehaviour
 {
     [SerializeField] private BookTriggerHandler book;
     void Start()
