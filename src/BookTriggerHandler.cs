@@ -162,7 +162,7 @@ public class BookTriggerHandler : MonoBehaviour
         }
     }
 
-    public int geterScore()
+    public int GetScore()
     {
         return firstPhotoScore;
     }

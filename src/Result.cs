@@ -7,7 +7,7 @@ public class Result : MonoBehaviour
     void Start()
     {
         // Only scores above 3 lead to end1; a score of exactly 3 goes to end2.
-        if (book.geterScore() > 3)
+        if (book.GetScore() > 3)
         {
             SceneManager.LoadScene("end1");
         }
